@@ -98,7 +98,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void BackTomainm(){
-		Application.LoadLevel("Manimenu");
+		Application.LoadLevel("Mainmenu");
 	}
 	
 }

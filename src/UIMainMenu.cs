@@ -87,5 +87,6 @@ public class UIMainMenu : MonoBehaviour {
 
 
 	public void OnClickFBShare(){
+		FaceBShare.instance.OnClickFacebookButton();
 	}
 }
