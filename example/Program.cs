@@ -132,61 +132,57 @@ public static class Program {
 		return o;
 	}
 
-	static T With<T>(this GameObject o) where T : Component, new() {
-		return o.AddComponent<T>();
-	}
-
 	/// <summary>The objects, tags, child order and inspector fields that the scripts look up.</summary>
 	static void Build(string scene) {
 		if (scene == "Mainmenu") {
-			Obj("GameManager").With<GameManager>();
+			Obj("GameManager").AddComponent<GameManager>();
 			GameObject panel = Obj("Panel", Obj("CanvMainm"));
-			UIMainMenu menu = panel.With<UIMainMenu>();
+			UIMainMenu menu = panel.AddComponent<UIMainMenu>();
 			menu.sprtOnAudio = new Sprite { name = "sound_on" };
 			menu.sprtOffAudio = new Sprite { name = "sound_off" };
-			Obj("btnSound", panel).With<Image>();
+			Obj("btnSound", panel).AddComponent<Image>();
 			Obj("btnOthergame1", panel, active: false);
 			Obj("btnOthergame2", panel, active: false);
 			GameObject levels = Obj("CanvLevels");
-			levels.With<GameLoader>();
+			levels.AddComponent<GameLoader>();
 			Obj("LevelsPanel", levels, active: false);
 			Obj("InfoPanel", Obj("Canv_Info"), active: false);
-			Obj("ExitPanel", Obj("CanvMoreApps"), active: false).With<UIMoreApps>();
-			Obj("FaceBShare").With<FaceBShare>();
-			Obj("JsonLoading").With<JsonLoading>();
+			Obj("ExitPanel", Obj("CanvMoreApps"), active: false).AddComponent<UIMoreApps>();
+			Obj("FaceBShare").AddComponent<FaceBShare>();
+			Obj("JsonLoading").AddComponent<JsonLoading>();
 		} else if (scene == "GamePlay") {
-			GameController_ controller = Obj("CanvGameController").With<GameController_>();
+			GameController_ controller = Obj("CanvGameController").AddComponent<GameController_>();
 			controller.sprtplay = new Sprite { name = "play" };
 			controller.sprtpause = new Sprite { name = "pause" };
 			GameObject canvas = Obj("Canvas", controller.gameObject);
 			Obj("mainmenu_Panel", canvas);
-			Obj("btnpause", Obj("gameplay_Panel", canvas)).With<Image>().sprite = controller.sprtpause;
-			Obj("txtslookDown", Obj("CanvMsg", tag: "canvas_msg")).With<ToastMsg>().timeToDeActivate = 3;
-			Obj("Canvas", Obj("CanSettings"), active: false).With<UISettings>();
+			Obj("btnpause", Obj("gameplay_Panel", canvas)).AddComponent<Image>().sprite = controller.sprtpause;
+			Obj("txtslookDown", Obj("CanvMsg", tag: "canvas_msg")).AddComponent<ToastMsg>().timeToDeActivate = 3;
+			Obj("Canvas", Obj("CanSettings"), active: false).AddComponent<UISettings>();
 			GameObject over = Obj("GameOverPanel", Obj("CanvGameOver"), active: false);
-			over.With<UIGameOver>();
-			over.With<Text>();
+			over.AddComponent<UIGameOver>();
+			over.AddComponent<Text>();
 
 			GameObject head = Obj("Head", Obj("GvrMainPlayerME"));
-			head.With<walkFrwrd>();
-			OnRoadPlyerEffect effect = head.With<OnRoadPlyerEffect>();
-			head.With<AudioSource>();
-			head.With<Collider>();
+			head.AddComponent<walkFrwrd>();
+			OnRoadPlyerEffect effect = head.AddComponent<OnRoadPlyerEffect>();
+			head.AddComponent<AudioSource>();
+			head.AddComponent<Collider>();
 			GameObject camera = Obj("Main Camera", head, "MainCamera");
 			GameObject score = Obj("CanvScore", camera);
-			Obj("txtslevel", score).With<Text>();
+			Obj("txtslevel", score).AddComponent<Text>();
 			GameObject text = Obj("txtsscore", score);
-			text.With<Text>();
-			text.With<ScoreUpdae>();
+			text.AddComponent<Text>();
+			text.AddComponent<ScoreUpdae>();
 			text = Obj("txtslife", score);
-			text.With<Text>();
-			text.With<lifeUpdate>();
+			text.AddComponent<Text>();
+			text.AddComponent<lifeUpdate>();
 			text = Obj("txtstimer", score);
-			text.With<Text>();
-			text.With<TimerText>();
-			Camera left = Obj("Main Camera Left", camera).With<Camera>();
-			Camera right = Obj("Main Camera Right", camera).With<Camera>();
-			Obj("RadarCamera").At(0, 30, 0).With<Camera>();
+			text.AddComponent<Text>();
+			text.AddComponent<TimerText>();
+			Camera left = Obj("Main Camera Left", camera).AddComponent<Camera>();
+			Camera right = Obj("Main Camera Right", camera).AddComponent<Camera>();
+			Obj("RadarCamera").At(0, 30, 0).AddComponent<Camera>();
 
 			GameObject groups = Obj("PnT_Transform");
 			for (int i = 0; i < 2; i++) {
@@ -194,17 +190,17 @@ public static class Program {
 				Obj("playerTrans", group).At(10 * i, 0, 0);
 				Obj("tagerTrans", group).At(10 * i, 0.5f, 10);
 			}
-			Obj("TargetPockman", tag: "FinishTarget").With<Collider>();
-			Obj("ArrowCube").At(0, 2, 0).With<LookArrowAtTarget>();
-			Obj("SpeedUp", tag: "or_speedup").At(1.5f, 0.5f, 3).With<Collider>();
-			Obj("SpeedDown", tag: "or_speeddown").At(1.5f, 0.5f, 5).With<Collider>();
-			Obj("Obstacle", tag: "obstacle").At(-1.5f, 0.5f, 7).With<Collider>();
-			Obj("PathMiss1", tag: "or_pathmiss").At(-1.5f, 0.5f, 4).With<CapsuleCollider>();
-			Obj("PathMiss2", tag: "or_pathmiss").At(8.5f, 0.5f, 4).With<CapsuleCollider>();
+			Obj("TargetPockman", tag: "FinishTarget").AddComponent<Collider>();
+			Obj("ArrowCube").At(0, 2, 0).AddComponent<LookArrowAtTarget>();
+			Obj("SpeedUp", tag: "or_speedup").At(1.5f, 0.5f, 3).AddComponent<Collider>();
+			Obj("SpeedDown", tag: "or_speeddown").At(1.5f, 0.5f, 5).AddComponent<Collider>();
+			Obj("Obstacle", tag: "obstacle").At(-1.5f, 0.5f, 7).AddComponent<Collider>();
+			Obj("PathMiss1", tag: "or_pathmiss").At(-1.5f, 0.5f, 4).AddComponent<CapsuleCollider>();
+			Obj("PathMiss2", tag: "or_pathmiss").At(8.5f, 0.5f, 4).AddComponent<CapsuleCollider>();
 
 			GameObject fade = Obj("CanvFade");
-			fade.With<CanvasGroup>().alpha = 0;
-			fade.With<FadeImage>();
+			fade.AddComponent<CanvasGroup>().alpha = 0;
+			fade.AddComponent<FadeImage>();
 			effect.Canvfadeimge = fade;
 			effect.CanvScore = score;
 			effect.audSpeedup = new AudioClip { name = "speedup" };
@@ -212,10 +208,10 @@ public static class Program {
 			effect.audPathmiss = new AudioClip { name = "pathmiss" };
 			effect.audLifeLose = new AudioClip { name = "lifelose" };
 			effect.audLevelfinishSound = new AudioClip { name = "levelfinish" };
-			Obj("Admob_DnD").With<Admob_scripts>();
-			Obj("GampPlayLoader").With<GampPlayLoader>();
-			Obj("GameManager").With<GameManager>();
-			testcameraRay test = Obj("testcameraRay").With<testcameraRay>();
+			Obj("Admob_DnD").AddComponent<Admob_scripts>();
+			Obj("GampPlayLoader").AddComponent<GampPlayLoader>();
+			Obj("GameManager").AddComponent<GameManager>();
+			testcameraRay test = Obj("testcameraRay").AddComponent<testcameraRay>();
 			test.cam1 = left;
 			test.cam2 = right;
 		} else {
