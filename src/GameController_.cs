@@ -104,9 +104,10 @@ public class GameController_ : MonoBehaviour {
     }
     public void OnCkickMainM()
     {
-        // Time is resumed before the menu returns, but isPaused, the button sprite and the audio
-        // volume are left as they were.
+        // Time is resumed before the menu returns, and a pause is undone (button sprite, volume and
+        // isPaused too), so the next press pauses again.
         Time.timeScale = 1;
+        if (isPaused) OnClickPlayPausebtn();
         active_Mainmenu();
     }
     public void OnClickHomeScreen()

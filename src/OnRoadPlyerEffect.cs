@@ -24,6 +24,7 @@ public class OnRoadPlyerEffect : MonoBehaviour {
 	private bool GameOOrFinish;
 
 	private Transform SpeedoMeterStrans;
+	private Coroutine speedReset;
 
 	public AudioClip audSpeedup;
 	public AudioClip audSpeedDown;
@@ -90,20 +91,24 @@ public class OnRoadPlyerEffect : MonoBehaviour {
 		if(other.gameObject.tag=="or_speedup"){
 			walkFrwrd.speed = 1.0f;
 			this.GetComponent<AudioSource> ().PlayOneShot (audSpeedup);
-			// Each pad starts its own 10 s reset. After two pads, the first timer restores the
-			// default speed early.
-			StartCoroutine(waitToSetDefaultSpeed());	
+			// Each pad starts its own 10 s reset and cancels the one still pending, so only the
+			// latest pad's timer restores the default speed.
+			if(speedReset!=null) StopCoroutine(speedReset);
+			speedReset = StartCoroutine(waitToSetDefaultSpeed());	
 		}
 		if(other.gameObject.tag=="or_speeddown"){
 			walkFrwrd.speed = 0.4f;
 			this.GetComponent<AudioSource> ().PlayOneShot (audSpeedDown);
-			StartCoroutine(waitToSetDefaultSpeed());	
+			if(speedReset!=null) StopCoroutine(speedReset);
+			speedReset = StartCoroutine(waitToSetDefaultSpeed());	
 		}
 		if(other.gameObject.tag=="or_pathmiss"){
 			// Off so this trigger can't fire again during the move. It is re-enabled after 4 s.
 			other.gameObject.GetComponent<CapsuleCollider> ().enabled = false;
 			this.GetComponent<AudioSource> ().PlayOneShot (audPathmiss);
 			walkFrwrd.speed = 0f;
+			// A pad's pending reset would cut the slow recovery short.
+			if(speedReset!=null) StopCoroutine(speedReset);
 			placePlayerAtElsePosition(other.gameObject);
 			StartCoroutine(IncreaseSpeedSlowly());
 		}

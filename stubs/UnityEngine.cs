@@ -57,7 +57,7 @@ namespace UnityEngine {
 		}
 	}
 
-	internal class Coroutine {
+	public class Coroutine {
 		IEnumerator routine;
 		object wait;
 		int frame;
@@ -103,11 +103,13 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool started;
 
-		public void StartCoroutine(IEnumerator routine) {
+		public Coroutine StartCoroutine(IEnumerator routine) {
 			Coroutine c = new Coroutine(routine);
 			Engine.coroutines.Add(c);
 			c.Step();
+			return c;
 		}
+		public void StopCoroutine(Coroutine routine) { Engine.coroutines.Remove(routine); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

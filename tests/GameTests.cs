@@ -216,6 +216,12 @@ public class GameTests {
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(1, AudioListener.volume);
 		Assert.Equal("pause", Sprite("CanvGameController/Canvas/gameplay_Panel/btnpause"));
+		Run("click CanvGameController OnClickPlayPausebtn", "click CanvGameController OnCkickMainM", "click CanvGameController OnClickStartGame");
+		Assert.Equal(1, AudioListener.volume);
+		Assert.Equal("pause", Sprite("CanvGameController/Canvas/gameplay_Panel/btnpause"));
+		Run("click CanvGameController OnClickPlayPausebtn");
+		Assert.Equal(0, Time.timeScale);
+		Run("click CanvGameController OnClickPlayPausebtn");
 		PlayerPrefs.SetInt(GameManager.PPAUDIO_TOGGLE, 0);
 		AudioListener.volume = 0;
 		Run("click CanvGameController OnClickPlayPausebtn", "click CanvGameController OnClickPlayPausebtn");
