@@ -55,16 +55,15 @@ public class FaceBShare : MonoBehaviour {
 
 		public void OnClickFacebookButton() {
 		//LIKE suppose you are making a Scoreboard the nameParameter can be initiate with 'My score is ' + 1234;
-		int a = GameLoader.MaxLevel;
 		string tofb;
 		// With MaxLevel of 1 or less a plain level count is shared. Otherwise the text comes from
 		// UIGameOver.toShare.
-		if(a <= 1){
+		if(GameLoader.MaxLevel <= 1){
 			tofb = "I played "+GameLoader.MaxLevel+" Levels.";
 		}else{
 			tofb = UIGameOver.toShare;
 		}
-			ShareToFacebook(strfowatrtogameLink, string .Empty+tofb+" in "+GameManager.GAMENAME+".", "Get it here !!", string.Empty, strimgLink, "http://www.facebook.com/");
+			ShareToFacebook(strfowatrtogameLink, tofb+" in "+GameManager.GAMENAME+".", "Get it here !!", string.Empty, strimgLink, "http://www.facebook.com/");
 		}
 
 

@@ -39,13 +39,13 @@ public class GampPlayLoader : MonoBehaviour {
 		timer = GameLoader.LevelLifeLimite[GameLoader.CurretnLevel-1];
 
 		// Found by child index, so the player hierarchy must keep this child order.
-		scoreCanvTras = GameObject.Find("GvrMainPlayerME").transform.GetChild(0).GetChild(0).transform.Find("CanvScore");
-		scoreCanvTras.transform.Find("txtslevel").GetComponent<Text>().text = "Level : "+ GameLoader.CurretnLevel;
+		scoreCanvTras = GameObject.Find("GvrMainPlayerME").transform.GetChild(0).GetChild(0).Find("CanvScore");
+		scoreCanvTras.Find("txtslevel").GetComponent<Text>().text = "Level : "+ GameLoader.CurretnLevel;
 		
 		playerTrans = GameObject.Find ("GvrMainPlayerME").transform;
 		finishTragetTrans = GameObject.Find ("TargetPockman").transform;
 
-		plyerHeaTrans = playerTrans.FindChild("Head").transform;
+		plyerHeaTrans = playerTrans.FindChild("Head");
 		print(GameLoader.CurretnLevel+ " == "+GameLoader.MaxLevel);
 		ResetAll();
 
@@ -161,7 +161,7 @@ public class GampPlayLoader : MonoBehaviour {
 	}	
 
 	Texture setThisTexure(string pathq){
-	return 	(Texture) Resources.Load(pathq, typeof(Texture)) as Texture;
+	return Resources.Load(pathq, typeof(Texture)) as Texture;
 	}
 
 	void AssigneLevel1(){

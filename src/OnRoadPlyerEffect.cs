@@ -74,7 +74,7 @@ public class OnRoadPlyerEffect : MonoBehaviour {
 
 
 	void PrepareGameOver(){
-		CanvScore.gameObject.SetActive(false);
+		CanvScore.SetActive(false);
 		GameObject.Find("CanvGameController").transform.GetChild(0).gameObject.SetActive(false);
 		GameObject.Find("CanvGameOver").transform.GetChild(0).gameObject.SetActive(true);
 		// A time scale of zero freezes the player's movement and all WaitForSeconds timers until
@@ -170,10 +170,10 @@ public class OnRoadPlyerEffect : MonoBehaviour {
 		walkFrwrd.canMove = false;
 		// Drops the player under the road during the fade. LateUpdate lifts them back.
 		walkFrwrd.Plyer_Ypos = -3f;
-		GameObject go = allOnRoadPathMiss[rx].gameObject;
+		GameObject go = allOnRoadPathMiss[rx];
 		// Off so landing on the destination does not fire another path miss.
 		go.GetComponent<CapsuleCollider> ().enabled = false;
-		GameObject.Find("GvrMainPlayerME").transform.FindChild("Head").gameObject.transform.position = go.transform.position;
+		GameObject.Find("GvrMainPlayerME").transform.FindChild("Head").position = go.transform.position;
 		StartCoroutine(WaittoEnableallOnRoadPathMissColl(otherObj,go));
 	}
 

@@ -80,8 +80,7 @@ public class UIMainMenu : MonoBehaviour {
 
 	public void onClickRateUs(){
 		// Opens this app's store page by bundle id.
-		string str = "market://details?id="+GameManager.BNDLID;
-		Application.OpenURL( str);
+		Application.OpenURL("market://details?id="+GameManager.BNDLID);
 
 	}
 
