@@ -11,7 +11,7 @@ public class FaceBShare : MonoBehaviour {
 	public static FaceBShare instance;
 
 	//YOU CAN REPLACE THIS WITH YOUR APP LINK TO DOWNLOAD
-	private string strfowatrtogameLink;
+	private string strgameLink;
 
 	//STORE AVAILABLE IMG LINK HERE
 	private string strimgLink;
@@ -21,7 +21,7 @@ public class FaceBShare : MonoBehaviour {
 	/// </summary>
 	void Start() {
 
-		strfowatrtogameLink = "https://play.google.com/store/apps/details?id=" + GameManager.BNDLID;
+		strgameLink = "https://play.google.com/store/apps/details?id=" + GameManager.BNDLID;
 		
 		//STORE AVAILABLE IMG LINK HERE
 		strimgLink = GameManager.FBIMGLINKS;
@@ -63,7 +63,7 @@ public class FaceBShare : MonoBehaviour {
 		}else{
 			tofb = UIGameOver.toShare;
 		}
-			ShareToFacebook(strfowatrtogameLink, tofb+" in "+GameManager.GAMENAME+".", "Get it here !!", string.Empty, strimgLink, "http://www.facebook.com/");
+			ShareToFacebook(strgameLink, tofb+" in "+GameManager.GAMENAME+".", "Get it here !!", string.Empty, strimgLink, "http://www.facebook.com/");
 		}
 
 

@@ -39,7 +39,7 @@ public class GameController_ : MonoBehaviour {
     public void OnClickStartGame()
     {
         isfirsttime = false;
-        deAcvtive_Mainmenu();        
+        deActive_Mainmenu();        
     }
    
     void active_Mainmenu()
@@ -55,13 +55,13 @@ public class GameController_ : MonoBehaviour {
 
         // Only the right camera's mask is saved, and the same value is later restored to both
         // cameras, which assumes both start with the same mask. Calling this twice without
-        // deAcvtive_Mainmenu in between would save the UI-only mask and lose the original.
+        // deActive_Mainmenu in between would save the UI-only mask and lose the original.
         oldMask = camR.cullingMask;
         camR.cullingMask = 1<<LayerMask.NameToLayer("UI") | 1<<LayerMask.NameToLayer("Ignore Raycast");
         camL.cullingMask = 1<<LayerMask.NameToLayer("UI") | 1<<LayerMask.NameToLayer("Ignore Raycast");
     }
    
-    void deAcvtive_Mainmenu()
+    void deActive_Mainmenu()
     {
         // Restores the mask captured in active_Mainmenu, so this must only run after it, or camR
         // is still null.

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GameLoader : MonoBehaviour {
 
-	public static int CurretnLevel = 1;
+	public static int CurrentLevel = 1;
 	public static int MaxLevel = 1;
 	// One life limit a level, GameManager.TOTAL_LEVEL entries, level 1 first.
 	public static int[] LevelLifeLimite = {5, 5, 4, 4, 3, 3};
@@ -26,7 +26,7 @@ public class GameLoader : MonoBehaviour {
 			print("Level "+level+" is locked");
 			return;
 		}
-		CurretnLevel = level;
+		CurrentLevel = level;
 		Application.LoadLevel("GamePlay");
 	}
 }

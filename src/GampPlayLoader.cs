@@ -15,7 +15,7 @@ public class GampPlayLoader : MonoBehaviour {
 	Vector3 Ter_Size;
 
 	public static int lno;
-	Transform playerTrans,finishTragetTrans;
+	Transform playerTrans,finishTargetTrans;
 	Texture textur;
 	Transform 	GoldsMain;
 	static int incrementShowAds;
@@ -23,30 +23,30 @@ public class GampPlayLoader : MonoBehaviour {
 	static int max1 = 3;
 	static int isAdsTurn = 1;
 	GameObject AllPlayernTargetTrans;
-	Transform CanvGameContriller,CanvSettings,CanvGameOver;
-	Transform scoreCanvTras,plyerHeaTrans;
+	Transform CanvGameController,CanvSettings,CanvGameOver;
+	Transform scoreCanvTrans,playerHeadTrans;
 
 	public static int totalPickupInLevel;
 
 	void Start (){	
-		CanvGameContriller = GameObject.Find("CanvGameController").transform;
+		CanvGameController = GameObject.Find("CanvGameController").transform;
 		CanvSettings = GameObject.Find("CanSettings").transform;
 		CanvGameOver = GameObject.Find("CanvGameOver").transform;
 
 		AllPlayernTargetTrans = GameObject.Find("PnT_Transform");
-		// Levels are 1-based, so CurretnLevel must lie between 1 and the length of
+		// Levels are 1-based, so CurrentLevel must lie between 1 and the length of
 		// LevelLifeLimite.
-		timer = GameLoader.LevelLifeLimite[GameLoader.CurretnLevel-1];
+		timer = GameLoader.LevelLifeLimite[GameLoader.CurrentLevel-1];
 
 		// Found by child index, so the player hierarchy must keep this child order.
-		scoreCanvTras = GameObject.Find("GvrMainPlayerME").transform.GetChild(0).GetChild(0).Find("CanvScore");
-		scoreCanvTras.Find("txtslevel").GetComponent<Text>().text = "Level : "+ GameLoader.CurretnLevel;
+		scoreCanvTrans = GameObject.Find("GvrMainPlayerME").transform.GetChild(0).GetChild(0).Find("CanvScore");
+		scoreCanvTrans.Find("txtslevel").GetComponent<Text>().text = "Level : "+ GameLoader.CurrentLevel;
 		
 		playerTrans = GameObject.Find ("GvrMainPlayerME").transform;
-		finishTragetTrans = GameObject.Find ("TargetPockman").transform;
+		finishTargetTrans = GameObject.Find ("TargetPockman").transform;
 
-		plyerHeaTrans = playerTrans.FindChild("Head");
-		print(GameLoader.CurretnLevel+ " == "+GameLoader.MaxLevel);
+		playerHeadTrans = playerTrans.FindChild("Head");
+		print(GameLoader.CurrentLevel+ " == "+GameLoader.MaxLevel);
 		ResetAll();
 
 	}
@@ -65,25 +65,25 @@ public class GampPlayLoader : MonoBehaviour {
 
 		TimerText.timerc = 0;
 		setTran_PlayerNtarget();
-		LoadCurrentLevel(GameLoader.CurretnLevel);
+		LoadCurrentLevel(GameLoader.CurrentLevel);
 		OnRoadPlyerEffect.isGameOver = false;
 		OnRoadPlyerEffect.isLevelFinish = false;
 		GameObject.Find("CanvGameController").transform.GetChild(0).gameObject.SetActive(true);
 		GameObject.Find("CanvGameOver").transform.GetChild(0).gameObject.SetActive(false);
-		scoreCanvTras.gameObject.SetActive(true);
+		scoreCanvTrans.gameObject.SetActive(true);
 		
 
 	}
 
 	/// <summary>
-	/// Random.Range on ints excludes the max, so aa is 1 or 2. An ad shows on the 1st or 2nd reset
-	/// and by the 3rd at the latest. The counters are static, so they survive scene reloads.
+	/// Random.Range on ints excludes the max, so showAdAt is 1 or 2. An ad shows on the 1st or 2nd
+	/// reset and by the 3rd at the latest. The counters are static, so they survive scene reloads.
 	/// </summary>
 	void AdMgmnt(){
 		incrementShowAds++;
-		int aa = Random.Range (min1, max1);
+		int showAdAt = Random.Range (min1, max1);
 		
-		if (incrementShowAds == aa || incrementShowAds == max1) {
+		if (incrementShowAds == showAdAt || incrementShowAds == max1) {
 			if(isAdsTurn == 1){
 				Debug.Log("SHOW Vid ADS");
 				isAdsTurn = 2;
@@ -123,8 +123,8 @@ public class GampPlayLoader : MonoBehaviour {
 			
 			default : print("Default Executed in switch - case...."); break;
 		}
-		// Life is read from GameLoader.CurretnLevel, not from currLevel.
-		lifeUpdate.life = GameLoader.LevelLifeLimite[GameLoader.CurretnLevel-1];
+		// Life is read from GameLoader.CurrentLevel, not from currLevel.
+		lifeUpdate.life = GameLoader.LevelLifeLimite[GameLoader.CurrentLevel-1];
 		ScoreUpdae.score = 0;
 		
 	}
@@ -132,30 +132,30 @@ public class GampPlayLoader : MonoBehaviour {
 	void Update () 
 	{
 		// Canvases follow the head horizontally but keep their own height.
-		CanvGameContriller.position = new Vector3(plyerHeaTrans.position.x, CanvGameContriller.position.y,plyerHeaTrans.position.z);
-		CanvGameOver.position = CanvGameContriller.position;
-		CanvSettings.position = CanvGameContriller.position;
+		CanvGameController.position = new Vector3(playerHeadTrans.position.x, CanvGameController.position.y,playerHeadTrans.position.z);
+		CanvGameOver.position = CanvGameController.position;
+		CanvSettings.position = CanvGameController.position;
 	}	
 	
 	void setTran_PlayerNtarget(){
-		int trachCout = AllPlayernTargetTrans.transform.childCount;
+		int trackCount = AllPlayernTargetTrans.transform.childCount;
 		// Any child can be picked because the max is exclusive. With no children nothing is
 		// placed. Groups not picked are left as they are.
-		int aa=	Random.Range (0, trachCout);
-		for(int i = 0; i < trachCout;i++){
-			if(i == aa){
+		int picked=	Random.Range (0, trackCount);
+		for(int i = 0; i < trackCount;i++){
+			if(i == picked){
 				
 				print("name : "+AllPlayernTargetTrans.transform.GetChild(i).name);
 				AllPlayernTargetTrans.transform.GetChild(i).gameObject.SetActive(true);
-				Vector3 vv =	AllPlayernTargetTrans.transform.GetChild(i).FindChild("playerTrans").position;
+				Vector3 playerPos =	AllPlayernTargetTrans.transform.GetChild(i).FindChild("playerTrans").position;
 				
-				print("this is pos from reset : "+ vv);
+				print("this is pos from reset : "+ playerPos);
 				// The head is moved, not the player root, and the player root's height is kept.
-				plyerHeaTrans.position =new  Vector3(vv.x,playerTrans.position.y,vv.z);
+				playerHeadTrans.position =new  Vector3(playerPos.x,playerTrans.position.y,playerPos.z);
 							
-				finishTragetTrans.position = AllPlayernTargetTrans.transform.GetChild(i).FindChild("tagerTrans").position ;
+				finishTargetTrans.position = AllPlayernTargetTrans.transform.GetChild(i).FindChild("tagerTrans").position ;
 				// The arrow is pointed at the newly placed target.
-				GameObject.Find("ArrowCube").GetComponent<LookArrowAtTarget>().finalTarget = finishTragetTrans;
+				GameObject.Find("ArrowCube").GetComponent<LookArrowAtTarget>().finalTarget = finishTargetTrans;
 			}
 		}
 	}	

@@ -21,7 +21,7 @@ public class OnRoadPlyerEffect : MonoBehaviour {
 	private GameObject Timertxt;
 	private UnityEngine.UI.Text timeText;
 
-	private bool GameOOrFinish;
+	private bool GameOverOrFinish;
 
 	private Transform SpeedoMeterStrans;
 	private Coroutine speedReset;

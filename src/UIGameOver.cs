@@ -11,7 +11,7 @@ public class UIGameOver : MonoBehaviour {
 
 	void OnEnable () {
 		GetComponent<Text>().text = OnRoadPlyerEffect.strReason4GameOver;
-		if(OnRoadPlyerEffect.strReason4GameOver == "Level Finish" && GameLoader.CurretnLevel == GameLoader.MaxLevel && GameLoader.MaxLevel < GameManager.TOTAL_LEVEL){
+		if(OnRoadPlyerEffect.strReason4GameOver == "Level Finish" && GameLoader.CurrentLevel == GameLoader.MaxLevel && GameLoader.MaxLevel < GameManager.TOTAL_LEVEL){
 			GameLoader.MaxLevel++;
 			PlayerPrefs.SetInt(GameManager.PPMAX_LEVEL, GameLoader.MaxLevel);
 			PlayerPrefs.Save();

@@ -135,7 +135,7 @@ public class GameTests {
 		Run("click CanvLevels OnClickLevel 3", "frames 1");
 		Assert.NotNull(GameObject.Find("CanvMainm"));
 		Run("click CanvLevels OnClickLevel 2", "frames 1");
-		Assert.Equal(2, GameLoader.CurretnLevel);
+		Assert.Equal(2, GameLoader.CurrentLevel);
 		Assert.NotNull(GameObject.Find("GampPlayLoader"));
 	}
 
